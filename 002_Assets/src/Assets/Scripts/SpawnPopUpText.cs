@@ -1,0 +1,14 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SpawnPopUpText : MonoBehaviour {
+	public Transform popup;
+
+	public SpawnPopUpText () {}
+
+	public void Spawn ( string t ){
+		Vector3 spawnpoint = Camera.main.WorldToViewportPoint( transform.position );
+		spawnpoint.y += 0.1f;
+		Instantiate(popup, spawnpoint, Quaternion.identity);
+	}
+}
