@@ -13,7 +13,7 @@ namespace UnityEngine {
 		public static float step = 0.02f;
 		public static int frame;
 		public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-		internal static HashSet<KeyCode> keys_before = new HashSet<KeyCode>();
+		public static HashSet<KeyCode> keys_before = new HashSet<KeyCode>();  // held in the frame before
 		public static float mouse_x;
 		public static float mouse_y;
 		public static Vector2 pointer = new Vector2(-1000, -1000);
@@ -48,6 +48,7 @@ namespace UnityEngine {
 			under_pointer.Clear();
 			playing = false;
 			level_loaded = null;
+			drawn.Clear();
 		}
 
 		// A prefab is kept out of the scene: nothing finds it and it gets no messages.

@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class Character : MonoBehaviour {
 	public TileMap tilemap;
+	public TileMapUsingMouse tilemap_using_mouse;
 
 	// common
 	public string my_name;
@@ -40,6 +41,7 @@ public class Character : MonoBehaviour {
 	public virtual void Awake () {
 		GameObject controller = GameObject.FindGameObjectWithTag("GameController");
 		tilemap = controller.GetComponent("TileMap") as TileMap;
+		tilemap_using_mouse = controller.GetComponent("TileMapUsingMouse") as TileMapUsingMouse;
 
 		my_name = "Amagi";
 		
@@ -193,7 +195,7 @@ public class Character : MonoBehaviour {
      		
      		Instantiate(fx_die, transform.position, transform.rotation);
      		
-     		tilemap.NotifyOfHeroDeath();
+     		if (tilemap) tilemap.NotifyOfHeroDeath(); else tilemap_using_mouse.NotifyOfHeroDeath();
 
      		hero.DestroyAura();
 

@@ -13,6 +13,7 @@ public class Foe : Character {
 
 		GameObject controller = GameObject.FindGameObjectWithTag("GameController");
 		tilemap = controller.GetComponent("TileMap") as TileMap;
+		tilemap_using_mouse = controller.GetComponent("TileMapUsingMouse") as TileMapUsingMouse;
 
 		health = 3;
 		health_max = 4;
@@ -39,7 +40,7 @@ public class Foe : Character {
      			Instantiate(fx_silent_vanish, transform.position, transform.rotation);
      		}
 		
-		tilemap.NotifyOfCreatureDeath(coords, species);
+		if (tilemap) tilemap.NotifyOfCreatureDeath(coords, species); else tilemap_using_mouse.NotifyOfCreatureDeath(coords, species);
 	
      		Destroy( gameObject );
      }

@@ -9,6 +9,6 @@ public class SpawnPopUpText : MonoBehaviour {
 	public void Spawn ( string t ){
 		Vector3 spawnpoint = Camera.main.WorldToViewportPoint( transform.position );
 		spawnpoint.y += 0.1f;
-		Instantiate(popup, spawnpoint, Quaternion.identity);
+		((Transform)Instantiate(popup, spawnpoint, Quaternion.identity)).guiText.text = t;
 	}
 }

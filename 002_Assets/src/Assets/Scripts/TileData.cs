@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class TileData : MonoBehaviour {
 	public TileMap tilemap;
+	public TileMapUsingMouse tilemap_using_mouse;
 
 	// common
 	public string land_name;
@@ -26,6 +27,7 @@ public class TileData : MonoBehaviour {
 	public void Awake () {
 		GameObject controller = GameObject.FindGameObjectWithTag("GameController");
 		tilemap = (TileMap)controller.GetComponent("TileMap");
+		tilemap_using_mouse = (TileMapUsingMouse)controller.GetComponent("TileMapUsingMouse");
 
 		land_name = "Wildlands";
 		harmony = 0;
@@ -52,7 +54,7 @@ public class TileData : MonoBehaviour {
 		if (harmony == DESTROYED){
 			sprite_renderer.enabled = false;
 			if (structure == "gate"){
-				tilemap.NotifyGateWasDestroyed();
+				if (tilemap) tilemap.NotifyGateWasDestroyed(); else tilemap_using_mouse.NotifyGateWasDestroyed();
 			}
 		}
 		else {
