@@ -40,8 +40,7 @@ namespace UnityEngine {
 
 		// Empties the scene, as loading another level does.
 		public static void Clear() {
-			foreach (GameObject g in scene) g.destroyed = true;
-			scene.Clear();
+			foreach (GameObject g in scene.ToArray()) Remove(g);
 			destroys.Clear();
 			routines.Clear();
 			touching.Clear();
