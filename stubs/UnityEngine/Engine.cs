@@ -95,11 +95,9 @@ namespace UnityEngine {
 
 	public class GUIContent {
 		public string text;
-		public Texture image;
 
 		public GUIContent(string text, Texture image) {
 			this.text = text;
-			this.image = image;
 		}
 	}
 

@@ -63,12 +63,6 @@ namespace UnityEngine {
 			foreach (GameObject g in scene.ToArray()) Awake(g);
 		}
 
-		public static T Add<T>(GameObject g, Action<T> set) where T : Component, new() {
-			T component = g.AddComponent<T>();
-			if (set != null) set(component);
-			return component;
-		}
-
 		public static void Frame() {
 			foreach (GameObject g in scene.ToArray()) {
 				foreach (Component c in g.components.ToArray()) {
