@@ -35,20 +35,11 @@ public static class SpiritOfTheFoxGame {
 		Host.keys.Clear();
 		Host.keys_before.Clear();
 		for (int i = first; i < tokens.Length; i++) {
-			string token = tokens[i];
-			KeyCode key;
-			string[] pair = token.Split('=', 2);
-			if (pair[0] == "click") {
+			if (tokens[i].StartsWith("click=")) {
 				Host.click = line.Substring(line.IndexOf("click=") + 6);
 				break;
-			} else if (pair.Length == 2 && pair[0] == "MouseX" && float.TryParse(pair[1], out Host.mouse_x)) {
-			} else if (pair.Length == 2 && pair[0] == "MouseY" && float.TryParse(pair[1], out Host.mouse_y)) {
-			} else if (pair.Length == 2 && pair[0] == "point" && Point(pair[1])) {
-			} else if (System.Enum.TryParse(token, true, out key) && !char.IsDigit(token[0])) {
-				Host.keys.Add(key);
-			} else {
-				System.Console.WriteLine("Unknown token \"" + token + "\" skipped.");
 			}
+			if (!Apply(tokens[i])) System.Console.WriteLine("Unknown token \"" + tokens[i] + "\" skipped.");
 		}
 		for (int i = 0; i < frames; i++) {
 			Host.Frame();
@@ -65,12 +56,25 @@ public static class SpiritOfTheFoxGame {
 		Host.mouse_x = Host.mouse_y = 0;
 	}
 
-	static bool Point(string text) {
-		string[] xy = text.Split(',');
-		float x, y;
-		if (xy.Length != 2 || !float.TryParse(xy[0], out x) || !float.TryParse(xy[1], out y)) return false;
-		Host.pointer = new Vector2(x, y);
-		return true;
+	// A held key, the mouse axes or the pointer; false for a token it does not know.
+	static bool Apply(string token) {
+		string[] pair = token.Split('=', 2);
+		if (pair.Length == 2 && pair[0] == "MouseX") return float.TryParse(pair[1], out Host.mouse_x);
+		if (pair.Length == 2 && pair[0] == "MouseY") return float.TryParse(pair[1], out Host.mouse_y);
+		if (pair.Length == 2 && pair[0] == "point") {
+			string[] xy = pair[1].Split(',');
+			float x, y;
+			if (xy.Length != 2 || !float.TryParse(xy[0], out x) || !float.TryParse(xy[1], out y)) return false;
+			Host.pointer = new Vector2(x, y);
+			return true;
+		}
+		foreach (KeyCode key in System.Enum.GetValues<KeyCode>()) {
+			if (string.Equals(key.ToString(), token, System.StringComparison.OrdinalIgnoreCase)) {
+				Host.keys.Add(key);
+				return true;
+			}
+		}
+		return false;
 	}
 
 	// What a player would see after a line.
