@@ -39,9 +39,7 @@ namespace UnityEngine {
 		public static float GetAxis(string axis) {
 			if (axis == "Horizontal") return Pair(KeyCode.RightArrow, KeyCode.D) - Pair(KeyCode.LeftArrow, KeyCode.A);
 			if (axis == "Vertical") return Pair(KeyCode.UpArrow, KeyCode.W) - Pair(KeyCode.DownArrow, KeyCode.S);
-			if (axis == "Mouse X") return Host.mouse_x;
-			if (axis == "Mouse Y") return Host.mouse_y;
-			throw new ArgumentException("Input Axis " + axis + " is not setup.");
+			return axis == "Mouse X" ? Host.mouse_x : Host.mouse_y;
 		}
 
 		static float Pair(KeyCode one, KeyCode other) {
@@ -81,10 +79,7 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour {
 		public static Camera main {
-			get {
-				GameObject camera = GameObject.FindGameObjectWithTag("MainCamera");
-				return camera ? camera.GetComponent<Camera>() : null;
-			}
+			get { return GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>(); }
 		}
 
 		// A plain mapping: the viewport point is the world point.
