@@ -26,12 +26,10 @@ namespace Boo.Lang {
 		// A negative index counts from the end, as in Boo.
 		public object this[int index] {
 			get { return items[index < 0 ? items.Count + index : index]; }
-			set { items[index < 0 ? items.Count + index : index] = value; }
 		}
 
-		public List Add(object item) {
+		public void Add(object item) {
 			items.Add(item);
-			return this;
 		}
 
 		public bool Contains(object item) {
@@ -76,8 +74,9 @@ namespace Boo.Lang.Runtime {
 			return Convert.ToInt32(value);
 		}
 
+		// The scripts coerce only to string.
 		public static object Coerce(object value, Type to_type) {
-			return to_type == typeof(string) ? Convert.ToString(value) : Convert.ChangeType(value, to_type);
+			return Convert.ToString(value);
 		}
 
 		public static bool ToBool(object value) {
