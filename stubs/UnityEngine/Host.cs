@@ -52,7 +52,6 @@ namespace UnityEngine {
 
 		// A prefab is kept out of the scene: nothing finds it and it gets no messages.
 		public static void MakePrefab(GameObject prefab) {
-			prefab.prefab = true;
 			scene.Remove(prefab);
 			foreach (Transform child in prefab.transform.children) MakePrefab(child.gameObject);
 		}

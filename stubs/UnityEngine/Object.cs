@@ -41,7 +41,6 @@ namespace UnityEngine {
 
 	public class GameObject : Object {
 		public string tag = "Untagged";
-		internal bool prefab;
 		internal List<Component> components = new List<Component>();
 
 		public GameObject(string name) {
