@@ -19,6 +19,8 @@ public static class SpiritOfTheFoxGame {
 			return;
 		}
 		System.Console.WriteLine("Board: terrain g r(dirt) m d w f and harmony 0 (best) to 2, ## dark; G gate, T town, S seal; @ fox, X foe, o orb, * attack.");
+		Host.Frame();
+		System.Console.Write(Show());
 		string line;
 		while ((line = System.Console.ReadLine()) != null) {
 			Play(line);
@@ -48,6 +50,7 @@ public static class SpiritOfTheFoxGame {
 			Host.level_loaded = null;
 			if (SpiritOfTheFoxScenes.Build(level)) {
 				System.Console.WriteLine("Level loaded: " + level);
+				Host.Frame();  // the new scene's first frame, where its Start lays it out
 			} else {
 				System.Console.WriteLine("Level \"" + level + "\" asked for: that scene and its scripts are not in this code; the current scene goes on.");
 			}

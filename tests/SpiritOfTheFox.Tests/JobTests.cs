@@ -192,6 +192,7 @@ public class JobTests {
 		Game.Play("click=Reset");
 		Assert.False(old);
 		Assert.True(Game.Map);
+		Assert.Contains("@", SpiritOfTheFoxGame.Show());
 	}
 
 	[Fact]
