@@ -588,16 +588,19 @@ public class TileMap : MonoBehaviour {
 	}
 	
 	public bool CheckForWinCondition() {
-		bool victory = true;
+		bool victory = seal_locations.Count == 4;
 		string terrain = "";
+		List sealed_lands = new List();
 		foreach (System.Object e in seal_locations) {
 			int[] seal_coords = (int[])e;
 			int coord_x = seal_coords[0];
 			int coord_y = seal_coords[1];
 			if (((TileData)lands[coord_x, coord_y]).structure != "seal" ||
-			    ((TileData)lands[coord_x, coord_y]).harmony == 3) {
+			    ((TileData)lands[coord_x, coord_y]).harmony == 3 ||
+			    sealed_lands.Contains(lands[coord_x, coord_y])) {
 				victory = false;
 			}
+			sealed_lands.Add(lands[coord_x, coord_y]);
 			if (terrain == "") {
 				terrain = ((TileData)lands[coord_x, coord_y]).terrain;
 			} else {

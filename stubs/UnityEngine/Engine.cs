@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum KeyCode {
-		None, A, D, E, Q, R, S, T, W, Z, Space, Pause, UpArrow, DownArrow, LeftArrow, RightArrow, Mouse0
+		None, Alpha2, A, D, E, Q, R, S, T, W, Z, Space, Pause, UpArrow, DownArrow, LeftArrow, RightArrow, Mouse0
 	}
 
 	public enum CursorMode {
@@ -32,7 +32,7 @@ namespace UnityEngine {
 		}
 
 		public static bool GetKeyDown(string name) {
-			return GetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+			return GetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), char.IsDigit(name[0]) ? "Alpha" + name : name, true));
 		}
 
 		// The default axes: arrows and WASD, and the mouse as the host sets it.

@@ -272,6 +272,21 @@ public class JobTests {
 		Game.Play("click=Smooth");
 		Game.Play("");
 		Assert.Contains("<Slippery (click me)>", Host.drawn);
+
+		Game.FoeAt(9, 9);
+		Game.Fox.dreams = 20;
+		Game.Play("W");
+		Assert.Equal(new[] { 6, 7 }, Game.Fox.coords);
+		Assert.Equal(20, Game.Fox.dreams);
+		Game.Play("Alpha2");
+		Assert.Empty(Game.Foes);
+		foreach (int[] corner in new[] { new[] { 5, 5 }, new[] { 9, 9 }, new[] { 7, 7 } }) {
+			Game.Land(corner[0], corner[1]).terrain = "grass";
+			Game.MouseMap.PlaceHeroAt(Game.Fox, corner);
+			Game.Fox.dreams = 10;
+			Game.Play("E");
+		}
+		Assert.Equal("", Game.MouseMap.which_pause_state);
 	}
 
 	[Fact]

@@ -129,6 +129,13 @@ public class RuleTests {
 		Game.Start("World");
 		Game.Heal();
 		int[][] corners = { new[] { 5, 5 }, new[] { 9, 5 }, new[] { 5, 9 }, new[] { 9, 9 } };
+		Game.Land(5, 5).terrain = Game.Land(9, 9).terrain = "grass";
+		Seal(5, 5);
+		Seal(9, 9);
+		Assert.False(Game.Map.CheckForWinCondition());
+		Seal(5, 5);
+		Seal(9, 9);
+		Assert.False(Game.Map.CheckForWinCondition());
 		foreach (int[] c in corners) {
 			Game.Land(c[0], c[1]).terrain = "grass";
 			Seal(c[0], c[1]);

@@ -259,7 +259,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 				messages.Add("pause");
 			} else if (Input.GetKeyDown("q")) {
 				messages.Add("spell1");
-			} else if (Input.GetKeyDown("w")) {
+			} else if (Input.GetKeyDown("2")) {
 				messages.Add("spell2");
 			} else if (Input.GetKeyDown("e")) {
 				messages.Add("spell3");
@@ -480,13 +480,15 @@ public class TileMapUsingMouse : MonoBehaviour {
 		this.messages = new List();
 	}
 	public bool CheckForWinCondition() {
-		bool won = true;
+		bool won = seal_locations.Count == 4;
 		string corner_terrain = String.Empty;
+		List sealed_tiles = new List();
 		foreach (int[] location in this.seal_locations) {
 			TileData tile = lands[location[0], location[1]];
-			if (tile.structure != "seal" || tile.harmony == 3) {
+			if (tile.structure != "seal" || tile.harmony == 3 || sealed_tiles.Contains(tile)) {
 				won = false;
 			}
+			sealed_tiles.Add(tile);
 			if (corner_terrain == String.Empty) {
 				corner_terrain = tile.terrain;
 			} else if (tile.terrain != corner_terrain) {
@@ -760,7 +762,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 		if (dreams >= SPELL_COSTS[0] && GUI.Button(new Rect(5f, 350f, 200f, 50f), new GUIContent("Q: Fireball (" + SPELL_COSTS[0] + ")", ICON_SPELL1))) {
 			messages.Add("spell1");
 		}
-		if (dreams >= SPELL_COSTS[1] && GUI.Button(new Rect(5f, 400f, 200f, 50f), new GUIContent("W: Banish All (" + SPELL_COSTS[1] + ")", ICON_SPELL2))) {
+		if (dreams >= SPELL_COSTS[1] && GUI.Button(new Rect(5f, 400f, 200f, 50f), new GUIContent("2: Banish All (" + SPELL_COSTS[1] + ")", ICON_SPELL2))) {
 			messages.Add("spell2");
 		}
 		if (dreams >= SPELL_COSTS[2] && GUI.Button(new Rect(5f, 450f, 200f, 50f), new GUIContent("E: Iron-Walled World (" + SPELL_COSTS[2] + ")", ICON_SPELL3))) {
