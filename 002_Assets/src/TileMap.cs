@@ -106,12 +106,12 @@ public class TileMap : MonoBehaviour {
 		
 		// PULL IN CONSTANTS
 		GameObject constants_holder = GameObject.Find("ConstantsHolder");
-		tsc = ((TilesetConstants)constants_holder.GetComponent<TilesetConstants>());
+		tsc = constants_holder.GetComponent<TilesetConstants>();
 		
 		messages = new List();
 		Fox = GameObject.FindGameObjectWithTag("Player");
-		Fox_coords = ((Character)Fox.GetComponent<Character>()).coords;
-		Fox_stats = ((Character)Fox.GetComponent<Character>());
+		Fox_coords = Fox.GetComponent<Character>().coords;
+		Fox_stats = Fox.GetComponent<Character>();
 		
 		seal_locations = new List();
 		seal_fx_locations = new List();
@@ -177,7 +177,7 @@ public class TileMap : MonoBehaviour {
 					itype = "forest";
 				}
 
-				TileData td = ((TileData)spawn.GetComponent<TileData>());
+				TileData td = spawn.GetComponent<TileData>();
 				td.terrain = itype;
 				td.ChangeHarmony(-1); // Initially go from 0 to 1: YOU HELPED THIS LAND!				
 
@@ -196,7 +196,7 @@ public class TileMap : MonoBehaviour {
 				lands[x,y] = td;
 				
 				GameObject temp_struct = GameObject.Find("Structure");
-				StructureData structs = ((StructureData)temp_struct.GetComponent<StructureData>());
+				StructureData structs = temp_struct.GetComponent<StructureData>();
 				structures[x,y] = structs;
 			}
 		}
@@ -210,7 +210,7 @@ public class TileMap : MonoBehaviour {
 								Random.Range(0, WORLD_SIZE)};
 			int dx = location[0];
 			int dy = location[1];
-			if (((TileData)lands[dx,dy]).structure != "gate") {
+			if (lands[dx,dy].structure != "gate") {
 				PlaceStructure(location, "town", "Town");
 			}
 		}
@@ -227,7 +227,7 @@ public class TileMap : MonoBehaviour {
 		System.Object coord_one = coord_enum.Current;
 		coord_enum.MoveNext();
 		System.Object coord_two = coord_enum.Current;
-		TileData land = ((TileData)lands[System.Convert.ToInt32(coord_one), System.Convert.ToInt32(coord_two)]);
+		TileData land = lands[System.Convert.ToInt32(coord_one), System.Convert.ToInt32(coord_two)];
 		land.structure = ((string)structure_type);
 		if (!string.IsNullOrEmpty(s_name as string)) {
 			land.land_name = ((string)s_name);
@@ -235,11 +235,11 @@ public class TileMap : MonoBehaviour {
 			land.land_name = ((string)structure_type);
 		}
 		
-		StructureData structure = (((Component)land.transform.Find("Structure")).GetComponent("StructureData") as StructureData);
+		StructureData structure = land.transform.Find("Structure").GetComponent("StructureData") as StructureData;
 		structure.structure_type = ((string)structure_type);
 		structure.SetStructure(((string)structure_type)); // Changes graphic
 		
-		SpriteRenderer sr = (((Component)structure).GetComponent("SpriteRenderer") as SpriteRenderer);
+		SpriteRenderer sr = structure.GetComponent("SpriteRenderer") as SpriteRenderer;
 		sr.sprite = tsc.GetStructure(((string)structure_type));
 	}
 
@@ -257,7 +257,7 @@ public class TileMap : MonoBehaviour {
 			int dy = j;
 			for (int i = from_x; i != to_x; i += to_x < from_x? -1:1) {
 				int dx = i;
-				count += (DESTROYED-((TileData)lands[dx,dy]).harmony);
+				count += (DESTROYED-lands[dx,dy].harmony);
 			}
 		}
 		return count;
@@ -269,7 +269,7 @@ public class TileMap : MonoBehaviour {
 			bool charge_holder = Fox_stats.charging;
 			Fox_stats.charging = Input.GetKey(KeyCode.Z);
 			if (Fox_stats.charging) {
-				Fox_stats.charge_level = Mathf.Min(1, Fox_stats.charge_level + (float)(CHARGE_RATE * Time.deltaTime));
+				Fox_stats.charge_level = Mathf.Min(1, Fox_stats.charge_level + CHARGE_RATE * Time.deltaTime);
 				// Create the charge aura if it didn't exist before
 				if (!charge_holder) {
 					Fox_stats.aura_instance = ((GameObject)Instantiate(fx_charge_up_aura, Fox_stats.transform.position, Quaternion.identity));
@@ -457,7 +457,7 @@ public class TileMap : MonoBehaviour {
 				print("Spell 3");
 				int cost = SPELL_COSTS[2];
 				if (Fox_stats.dreams >= cost) {
-					TileData land = ((TileData)lands[fox_x, fox_y]);
+					TileData land = lands[fox_x, fox_y];
 					print(fox_x + "," + fox_y);
 					if (land.structure == "gate") {
 						print("IWW was cast at the gate.");
@@ -485,10 +485,10 @@ public class TileMap : MonoBehaviour {
 						}
 						if (seal_locations.Count == 5) {
 							// Time to REMOVE one.
-							seal_locations = ((List)seal_locations.GetRange(1));
+							seal_locations = seal_locations.GetRange(1);
 							System.Object stop_creating = seal_fx_locations[0];
 							Destroy(((Object)stop_creating));
-							seal_fx_locations = ((List)seal_fx_locations.GetRange(1));
+							seal_fx_locations = seal_fx_locations.GetRange(1);
 						}
 						land.structure = "seal";
 						// Cute lil' bit of difficulty to encourage enforcement
@@ -509,11 +509,11 @@ public class TileMap : MonoBehaviour {
 				if (Fox_stats.dreams >= cost) {
 					Fox_stats.dreams = Fox_stats.dreams - cost;
 					// HARMONIZE LAND TO 0 HARMONY
-					((TileData)lands[fox_x, fox_y]).terrain = "grass";
-					((TileData)lands[fox_x, fox_y]).ChangeHarmony(0);
+					lands[fox_x, fox_y].terrain = "grass";
+					lands[fox_x, fox_y].ChangeHarmony(0);
 				}
 			} else if (e == ("testharmony")) {
-				((TileData)lands[fox_x, fox_y]).ChangeHarmony(1);
+				lands[fox_x, fox_y].ChangeHarmony(1);
 			} else if (e == ("fireball")) {
 				Fox_stats.Shoot();
 			} else if (e == ("release charge")) {
@@ -545,7 +545,7 @@ public class TileMap : MonoBehaviour {
 				}
 			} else if (e == ("hero turn")) {
 				// ON THE HERO'S MOVE TURN: Harmonize squares under the Gate/towns
-				if (((TileData)lands[fox_x, fox_y]).structure == "gate" || ((TileData)lands[fox_x, fox_y]).structure == "town") {
+				if (lands[fox_x, fox_y].structure == "gate" || lands[fox_x, fox_y].structure == "town") {
 					if (Random.Range(0, 99) < 45) {
 						Fox_stats.ChangeHealth(1, false);
 					}
@@ -553,10 +553,10 @@ public class TileMap : MonoBehaviour {
 
 				for (int x = 0; x < WORLD_SIZE; x++) {
 					for (int y = 0; y < WORLD_SIZE; y++) {
-						TileData land = ((TileData)lands[x, y]);
+						TileData land = lands[x, y];
 
 						if (land.harmony < DESTROYED) {
-							StructureData struct_data = ((StructureData)(((Component)land.transform.Find("Structure")).GetComponent("StructureData") as StructureData));
+							StructureData struct_data = land.transform.Find("Structure").GetComponent("StructureData") as StructureData;
 							string structure = struct_data.structure_type;
 							if (structure == "") {
 								continue;
@@ -566,7 +566,7 @@ public class TileMap : MonoBehaviour {
 									int[] adj_coords = (int[])c;
 									int coord_one = adj_coords[0];
 									int coord_two = adj_coords[1];
-									TileData adj_land = ((TileData)lands[coord_one, coord_two]);
+									TileData adj_land = lands[coord_one, coord_two];
 									// Towns heal adjacent (within range) lands
 									if (adj_land.harmony < DESTROYED) {
 										if (Random.Range(0, 99) < TOWN_HEAL_CHANCE) {
@@ -595,16 +595,16 @@ public class TileMap : MonoBehaviour {
 			int[] seal_coords = (int[])e;
 			int coord_x = seal_coords[0];
 			int coord_y = seal_coords[1];
-			if (((TileData)lands[coord_x, coord_y]).structure != "seal" ||
-			    ((TileData)lands[coord_x, coord_y]).harmony == 3 ||
+			if (lands[coord_x, coord_y].structure != "seal" ||
+			    lands[coord_x, coord_y].harmony == 3 ||
 			    sealed_lands.Contains(lands[coord_x, coord_y])) {
 				victory = false;
 			}
 			sealed_lands.Add(lands[coord_x, coord_y]);
 			if (terrain == "") {
-				terrain = ((TileData)lands[coord_x, coord_y]).terrain;
+				terrain = lands[coord_x, coord_y].terrain;
 			} else {
-				if (((TileData)lands[coord_x, coord_y]).terrain != terrain) {
+				if (lands[coord_x, coord_y].terrain != terrain) {
 					victory = false;
 				}
 			}
@@ -732,7 +732,7 @@ public class TileMap : MonoBehaviour {
 		int[] fox_coords = Fox_stats.coords;
 		int fox_x = fox_coords[0];
 		int fox_y = fox_coords[1];
-		TileData land_under_fox = ((TileData)lands[fox_x, fox_y]);
+		TileData land_under_fox = lands[fox_x, fox_y];
 		bool worked = land_under_fox.ChangeHarmony(-1);
 		
 		List hex = GetAdjacentCoords(new int[]{fox_x, fox_y});
@@ -743,7 +743,7 @@ public class TileMap : MonoBehaviour {
 				int[] adj_coords = (int[])c;
 				int coord_one = adj_coords[0];
 				int coord_two = adj_coords[1];
-				TileData neighbor = ((TileData)lands[coord_one, coord_two]);
+				TileData neighbor = lands[coord_one, coord_two];
 				// Sunlight's energy spreads outward like a wave! Getting it right is an elegant dance
 				// of terrain and timing.
 				neighbor.ChangeHarmony(-1);
@@ -761,7 +761,7 @@ public class TileMap : MonoBehaviour {
 		} else {
 			
 			// UNCLAIM THE REGION THIS GUY IS IN NOW
-			Character char_component = ((Character)c.GetComponent<Character>());
+			Character char_component = c.GetComponent<Character>();
 			int[] fox_coords = char_component.coords;
 			int fox_x = fox_coords[0];
 			int fox_y = fox_coords[1];
@@ -787,7 +787,7 @@ public class TileMap : MonoBehaviour {
 			
 			// UNCLAIM THE REGION THIS GUY IS IN NOW
 			
-			Character char_component = ((Character)c.GetComponent<Character>());
+			Character char_component = c.GetComponent<Character>();
 			int[] fox_coords = char_component.coords;
 			int fox_x = fox_coords[0];
 			int fox_y = fox_coords[1];
@@ -831,14 +831,14 @@ public class TileMap : MonoBehaviour {
 			GameObject foe = ((GameObject)Instantiate(Foe,
 			                                          new Vector3((float)(x * TILE_SIZE), (float)(y * TILE_SIZE), (float)CHARACTER_DRAW_Z),
 			                                          Quaternion.identity));
-			((SpriteRenderer)(foe.GetComponent("SpriteRenderer") as SpriteRenderer)).sprite = gate;
+			(foe.GetComponent("SpriteRenderer") as SpriteRenderer).sprite = gate;
 			foe.name = "Tengu";
 			((Foe)foe.GetComponent("Foe")).coords = new int[] {x, y};
 
 			// CLAIM THE LAND
 			lands[x,y].Claim(true);
 			
-			((Foe)foe.GetComponent<Foe>()).animator.SetInteger("direction", 3);
+			foe.GetComponent<Foe>().animator.SetInteger("direction", 3);
 		}
 	}
 	
@@ -848,7 +848,7 @@ public class TileMap : MonoBehaviour {
 		int x = foe_coords[0];
 		int y = foe_coords[1];
 		
-		TileData land = ((TileData)lands[x, y]);
+		TileData land = lands[x, y];
 		TileMap game_master = this;
 		
 		// VIRTUE ~ 50% TO TURN IN THE DIRECTION OF THE HERO
@@ -900,7 +900,7 @@ public class TileMap : MonoBehaviour {
 						// FIND A COORDS SOMEWHERE ANYWHERE I CAN TELEPORT TO
 						int dx = new_coords[0];
 						int dy = new_coords[1];
-						TileData checker = ((TileData)lands[dx, dy]);
+						TileData checker = lands[dx, dy];
 						if (checker.harmony < DESTROYED && checker.claimed == false) {
 							if (game_master.PlaceAt(foe_component, new int[] {dx, dy})) {
 								return;

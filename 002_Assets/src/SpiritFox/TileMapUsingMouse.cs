@@ -392,9 +392,9 @@ public class TileMapUsingMouse : MonoBehaviour {
 						seal_fx_locations.Add(seal_fx);
 						UnityEngine.Debug.Log(seal_locations[-1]);
 						if (seal_locations.Count == 5) {
-							this.seal_locations = (List)seal_locations.GetRange(1);
+							this.seal_locations = seal_locations.GetRange(1);
 							UnityEngine.Object.Destroy((UnityEngine.Object)seal_fx_locations[0]);
-							this.seal_fx_locations = (List)seal_fx_locations.GetRange(1);
+							this.seal_fx_locations = seal_fx_locations.GetRange(1);
 						}
 						tile.structure = "seal";
 						ENEMY_SPAWN_CHANCE = checked(ENEMY_SPAWN_CHANCE + 3);

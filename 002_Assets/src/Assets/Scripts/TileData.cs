@@ -35,7 +35,7 @@ public class TileData : MonoBehaviour {
 		sprite_renderer = GetComponent("SpriteRenderer") as SpriteRenderer;
 		structure_sprite_renderer = transform.Find("Structure").GetComponent("SpriteRenderer") as SpriteRenderer;
 
-		TilesetConstants = GameObject.Find("ConstantsHolder") as GameObject;
+		TilesetConstants = GameObject.Find("ConstantsHolder");
 		tsc = TilesetConstants.GetComponent<TilesetConstants>();
 	}
 	
@@ -50,7 +50,7 @@ public class TileData : MonoBehaviour {
 		harmony = Mathf.Min(DESTROYED, Mathf.Max(0, harmony+n));
 		
 		structure_sprite_renderer.enabled = harmony==DESTROYED? false: true;
-		object changed_sprite = null;
+		Sprite changed_sprite = null;
 		if (harmony == DESTROYED){
 			sprite_renderer.enabled = false;
 			if (structure == "gate"){
@@ -134,7 +134,7 @@ public class TileData : MonoBehaviour {
 			}
 		}
 		
-		sprite_renderer.sprite = (Sprite)changed_sprite;
+		sprite_renderer.sprite = changed_sprite;
 		
 		return harmony != marker;
 	}
