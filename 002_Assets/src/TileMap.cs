@@ -208,9 +208,7 @@ public class TileMap : MonoBehaviour {
 		for (int y = 0; y < 3; y++) {
 			int[] location = {Random.Range(0, WORLD_SIZE),
 								Random.Range(0, WORLD_SIZE)};
-			int dx = location[0];
-			int dy = location[1];
-			if (lands[dx,dy].structure != "gate") {
+			if (lands[location[0], location[1]].structure != "gate") {
 				PlaceStructure(location, "town", "Town");
 			}
 		}
@@ -254,10 +252,8 @@ public class TileMap : MonoBehaviour {
 		int to_x = System.Convert.ToInt32(high_x);
 		int to_y = System.Convert.ToInt32(high_y);
 		for (int j = from_y; j != to_y; j += to_y < from_y? -1:1) {
-			int dy = j;
 			for (int i = from_x; i != to_x; i += to_x < from_x? -1:1) {
-				int dx = i;
-				count += (DESTROYED-lands[dx,dy].harmony);
+				count += (DESTROYED-lands[i,j].harmony);
 			}
 		}
 		return count;
@@ -486,8 +482,7 @@ public class TileMap : MonoBehaviour {
 						if (seal_locations.Count == 5) {
 							// Time to REMOVE one.
 							seal_locations = seal_locations.GetRange(1);
-							System.Object stop_creating = seal_fx_locations[0];
-							Destroy(((Object)stop_creating));
+							Destroy((Object)seal_fx_locations[0]);
 							seal_fx_locations = seal_fx_locations.GetRange(1);
 						}
 						land.structure = "seal";
@@ -564,9 +559,7 @@ public class TileMap : MonoBehaviour {
 								List hex = GetAdjacentCoords(new int[]{x, y});
 								foreach (System.Object c in hex) {
 									int[] adj_coords = (int[])c;
-									int coord_one = adj_coords[0];
-									int coord_two = adj_coords[1];
-									TileData adj_land = lands[coord_one, coord_two];
+									TileData adj_land = lands[adj_coords[0], adj_coords[1]];
 									// Towns heal adjacent (within range) lands
 									if (adj_land.harmony < DESTROYED) {
 										if (Random.Range(0, 99) < TOWN_HEAL_CHANCE) {
@@ -720,9 +713,8 @@ public class TileMap : MonoBehaviour {
 	}
 	
 	public void NotifyGateWasDestroyed() {
-		TileMap tm = this;
 		if (!state_paused) {
-			tm.NotifyOfHeroDeath();
+			NotifyOfHeroDeath();
 		}
 		
 	}
@@ -741,9 +733,7 @@ public class TileMap : MonoBehaviour {
 			Instantiate(fx_good, from.transform.position+new Vector3(0, 0, -0.5f), from.transform.rotation);
 			foreach (System.Object c in hex) {
 				int[] adj_coords = (int[])c;
-				int coord_one = adj_coords[0];
-				int coord_two = adj_coords[1];
-				TileData neighbor = lands[coord_one, coord_two];
+				TileData neighbor = lands[adj_coords[0], adj_coords[1]];
 				// Sunlight's energy spreads outward like a wave! Getting it right is an elegant dance
 				// of terrain and timing.
 				neighbor.ChangeHarmony(-1);
@@ -849,7 +839,6 @@ public class TileMap : MonoBehaviour {
 		int y = foe_coords[1];
 		
 		TileData land = lands[x, y];
-		TileMap game_master = this;
 		
 		// VIRTUE ~ 50% TO TURN IN THE DIRECTION OF THE HERO
 		
@@ -864,7 +853,7 @@ public class TileMap : MonoBehaviour {
 			int facing = foe_component.animator.GetInteger("direction");
 			
 			// FACE TOWARD THE HERO IF THEY ARE E,W,S,N, AND IF I COULD LIKE TO ATTACK THE FOE, ATTACK
-			if (game_master.OrthoDistance(new int[] {x, y}, new int[] {hero_x, hero_y}) == 1) {
+			if (OrthoDistance(new int[] {x, y}, new int[] {hero_x, hero_y}) == 1) {
 				attack_possible = true;
 				if (hero_x > x)
 					pick = 0;
@@ -893,7 +882,7 @@ public class TileMap : MonoBehaviour {
 				GameObject from = land.gameObject;
 				Instantiate(fx_evil, from.transform.position+new Vector3(0, 0, -0.5f), from.transform.rotation);
 				if (Random.Range(0, 99) < 90) {
-					List hex = game_master.GetAdjacentCoords(foe_component.coords);
+					List hex = GetAdjacentCoords(foe_component.coords);
 					for (int i = 0; i < 8; i++) {
 						int[] new_coords = ((int[])hex[Random.Range(0, hex.Count-1)]);
 						
@@ -902,7 +891,7 @@ public class TileMap : MonoBehaviour {
 						int dy = new_coords[1];
 						TileData checker = lands[dx, dy];
 						if (checker.harmony < DESTROYED && checker.claimed == false) {
-							if (game_master.PlaceAt(foe_component, new int[] {dx, dy})) {
+							if (PlaceAt(foe_component, new int[] {dx, dy})) {
 								return;
 							}
 						}

@@ -113,7 +113,7 @@ public class TileMap : MonoBehaviour
 
         //Spawn some particle effects when tile is healed
         Vector3 position = new Vector3(v.x * prefab_tile.transform.localScale.x, v.y * prefab_tile.transform.localScale.y, -.1f);
-        GameObject heal_sparkles = (GameObject)Instantiate(sfx_heal_land, position, transform.rotation);
+        Instantiate(sfx_heal_land, position, transform.rotation);
     }
 
     List<Vector2> GetAdjacentTiles(Vector2 source)

@@ -81,7 +81,6 @@ public class Character : MonoBehaviour {
 	
 	
 	public void Attack ( ){
-		Character this_char = (Character)this;
 		int direction = animator.GetInteger("direction");
 		
 		Vector3 spawn_position = new Vector3();
@@ -107,7 +106,7 @@ public class Character : MonoBehaviour {
 		charging = false;
 		charge_level = 0;
 		
-		this_char.DestroyAura();
+		DestroyAura();
 	}
 	
 	public void StopSpellOrb ( ){
@@ -191,13 +190,11 @@ public class Character : MonoBehaviour {
      }
      
      public virtual void Die ( bool slain_by_hero ){
-     		Character hero = (Character)this;
-     		
      		Instantiate(fx_die, transform.position, transform.rotation);
      		
      		if (tilemap) tilemap.NotifyOfHeroDeath(); else tilemap_using_mouse.NotifyOfHeroDeath();
 
-     		hero.DestroyAura();
+     		DestroyAura();
 
     		Destroy( gameObject );
     }
