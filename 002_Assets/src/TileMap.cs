@@ -204,7 +204,7 @@ public class TileMap : MonoBehaviour {
 		// INITIAL LAND SETUP: Gate and buildings and free land
 		PlaceHeroAt(Fox_stats, new int[] {6, 6});
 		PlaceStructure(GATE_LOCATION, "gate", "Gateless Gate");
-		Instantiate(GateSensor, new Vector3(7, 7, (float)CHARACTER_DRAW_Z), Quaternion.identity);
+		Instantiate(GateSensor, new Vector3(GATE_LOCATION[0], GATE_LOCATION[1], (float)CHARACTER_DRAW_Z), Quaternion.identity);
 		for (int y = 0; y < 3; y++) {
 			int[] location = {Random.Range(0, WORLD_SIZE),
 								Random.Range(0, WORLD_SIZE)};
@@ -589,7 +589,7 @@ public class TileMap : MonoBehaviour {
 			int coord_x = seal_coords[0];
 			int coord_y = seal_coords[1];
 			if (lands[coord_x, coord_y].structure != "seal" ||
-			    lands[coord_x, coord_y].harmony == 3 ||
+			    lands[coord_x, coord_y].harmony == DESTROYED ||
 			    sealed_lands.Contains(lands[coord_x, coord_y])) {
 				victory = false;
 			}
@@ -705,7 +705,7 @@ public class TileMap : MonoBehaviour {
 		if (!newer_fx) {
 			newer_fx = ((GameObject)Instantiate(Fox_stats.fx_die, Fox_stats.transform.position, Fox_stats.transform.rotation));
 		}
-		newer_fx.transform.position = new Vector3(7,7,0);
+		newer_fx.transform.position = new Vector3(GATE_LOCATION[0], GATE_LOCATION[1], 0);
 	}
 	
 	public void NotifyOrbDestroyed() {

@@ -134,7 +134,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 				TileData tile = tile_object.GetComponent<TileData>();
 				tile.terrain = terrain;
 				tile.ChangeHarmony(-1);
-				int distance = checked(OrthoDistance(new int[] {7,7}, new int[] {x,y}) + UnityEngine.Random.Range(-1, 2));
+				int distance = checked(OrthoDistance(GATE_LOCATION, new int[] {x,y}) + UnityEngine.Random.Range(-1, 2));
 				if (distance > 4) {
 					tile.ChangeHarmony(3);
 				} else if (distance > 3) {
@@ -149,7 +149,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 		}
 		PlaceHeroAt(Fox_stats, new int[] {6,6});
 		PlaceStructure(GATE_LOCATION, "gate", "Gateless Gate");
-		Instantiate(GateSensor, new Vector3(7f, 7f, 0.8f), Quaternion.identity);
+		Instantiate(GateSensor, new Vector3(GATE_LOCATION[0], GATE_LOCATION[1], (float)CHARACTER_DRAW_Z), Quaternion.identity);
 		for (int town = 0; town < 3; ++town) {
 			int[] spot = new int[] {UnityEngine.Random.Range(0, WORLD_SIZE), UnityEngine.Random.Range(0, WORLD_SIZE)};
 			int town_x = spot[0];
@@ -485,7 +485,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 		List sealed_tiles = new List();
 		foreach (int[] location in this.seal_locations) {
 			TileData tile = lands[location[0], location[1]];
-			if (tile.structure != "seal" || tile.harmony == 3 || sealed_tiles.Contains(tile)) {
+			if (tile.structure != "seal" || tile.harmony == DESTROYED || sealed_tiles.Contains(tile)) {
 				won = false;
 			}
 			sealed_tiles.Add(tile);
@@ -579,7 +579,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 		if (fire_rain == null) {
 			fire_rain = (GameObject)Instantiate(Fox_stats.fx_die, Fox_stats.transform.position, Fox_stats.transform.rotation);
 		}
-		fire_rain.transform.position = new Vector3(7f, 7f, 0f);
+		fire_rain.transform.position = new Vector3(GATE_LOCATION[0], GATE_LOCATION[1], 0f);
 	}
 	public void NotifyOrbDestroyed() {
 		Fox_stats.StopSpellOrb();
