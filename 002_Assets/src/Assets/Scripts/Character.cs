@@ -181,9 +181,9 @@ public class Character : MonoBehaviour {
 			force = new Vector2(0.0f, 0-shooting_force);
 		}
 
-		GameObject foe = (GameObject)Instantiate(fx_fireball, transform.position, transform.rotation);
-		foe.rigidbody2D.AddForce(force);
-		AttackHit attack_instance = (AttackHit)foe.GetComponent("AttackHit");
+		GameObject fireball = (GameObject)Instantiate(fx_fireball, transform.position, transform.rotation);
+		fireball.rigidbody2D.AddForce(force);
+		AttackHit attack_instance = (AttackHit)fireball.GetComponent("AttackHit");
 		attack_instance.damage = 5;
 		attack_instance.faction_tag = faction;
 

@@ -60,8 +60,8 @@ public class OverworldFox : MonoBehaviour {
 				direction = new Vector2(Random.Range(-400,400), Random.Range(-400,400));
 				orb_instance.rigidbody2D.AddForce(direction);
 			}
-			int mouth_size = 200;
-			direction = (new Vector2(off_x, off_y))*mouth_size;
+			int strength = 200;
+			direction = (new Vector2(off_x, off_y))*strength;
 			orb_instance.rigidbody2D.AddForce(direction);
 		}
 		else if ( orb_was ){
