@@ -97,7 +97,7 @@ public class TileMap : MonoBehaviour {
 
 	// WIN CONDITION VARIABLES
 	protected List seal_locations;
-	protected List seal_fx_locations;
+	protected List seal_effects;
 	
 	public void Start() {
 		// PAUSE STUFF
@@ -114,7 +114,7 @@ public class TileMap : MonoBehaviour {
 		Fox_stats = Fox.GetComponent<Character>();
 		
 		seal_locations = new List();
-		seal_fx_locations = new List();
+		seal_effects = new List();
 
 		// CREATE EMPTY LANDS:
 		lands = new TileData[WORLD_SIZE, WORLD_SIZE];
@@ -164,21 +164,21 @@ public class TileMap : MonoBehaviour {
 			for (int y = 0; y < WORLD_SIZE; y++) {
 				GameObject spawn = (GameObject)Instantiate(Tile, new Vector3((float)(x*TILE_SIZE), (float)(y*TILE_SIZE), 1),
 				                                            Quaternion.identity);
-				string itype;
+				string terrain;
 				if (terrains[x,y] == "water"){
-					itype = "water";
+					terrain = "water";
 				} else if (terrains[x,y] == "grass") {
-					itype = "grass";
+					terrain = "grass";
 				} else if (terrains[x,y] == "desert") {
-					itype = "desert";
+					terrain = "desert";
 				} else if (terrains[x,y] == "mountain") {
-					itype = "mountain";
+					terrain = "mountain";
 				} else {
-					itype = "forest";
+					terrain = "forest";
 				}
 
 				TileData td = spawn.GetComponent<TileData>();
-				td.terrain = itype;
+				td.terrain = terrain;
 				td.ChangeHarmony(-1); // Initially go from 0 to 1: YOU HELPED THIS LAND!				
 
 				int dist_to_gate = this.OrthoDistance(GATE_LOCATION, new int[] {x, y});
@@ -262,12 +262,12 @@ public class TileMap : MonoBehaviour {
 	public void FixedUpdate() {
 		// Holding down the charge key continues to pump charge into you...but only where I want it to.
 		if (!state_paused) {
-			bool charge_holder = Fox_stats.charging;
+			bool was_charging = Fox_stats.charging;
 			Fox_stats.charging = Input.GetKey(KeyCode.Z);
 			if (Fox_stats.charging) {
 				Fox_stats.charge_level = Mathf.Min(1, Fox_stats.charge_level + CHARGE_RATE * Time.deltaTime);
 				// Create the charge aura if it didn't exist before
-				if (!charge_holder) {
+				if (!was_charging) {
 					Fox_stats.aura_instance = ((GameObject)Instantiate(fx_charge_up_aura, Fox_stats.transform.position, Quaternion.identity));
 				}
 			} else {
@@ -275,39 +275,39 @@ public class TileMap : MonoBehaviour {
 				messages.Add("release charge");
 			}
 			
-			bool orb_holder = Fox_stats.casting_orb;
+			bool was_casting = Fox_stats.casting_orb;
 			Fox_stats.casting_orb = Input.GetKey(KeyCode.Space);
-			Vector2 rv;
+			Vector2 force;
 			if (Fox_stats.casting_orb) {
-				if (!orb_holder) {
+				if (!was_casting) {
 					Fox_stats.charge_orb_instance = ((GameObject)Instantiate(fx_charge_orb, Fox_stats.transform.position, Fox_stats.transform.rotation));
 					// KICKSTART MOTION
-					rv = new Vector2(Random.Range(-400,400), Random.Range(-400,400));
-					Fox_stats.charge_orb_instance.rigidbody2D.AddForce(rv);
+					force = new Vector2(Random.Range(-400,400), Random.Range(-400,400));
+					Fox_stats.charge_orb_instance.rigidbody2D.AddForce(force);
 				}
 			} else {
-				if (orb_holder) {
+				if (was_casting) {
 					Fox_stats.StopSpellOrb();
 				}
 			}
 			if (Fox_stats.casting_orb) {
 				// If the orb exists, nudge it with arrow keys
-				int fp = 50;
+				int strength = 50;
 				GameObject instance = Fox_stats.charge_orb_instance;
 				if (Input.GetKey(KeyCode.UpArrow)) {
-					rv = new Vector2(0, fp);
-					instance.rigidbody2D.AddForce(rv);
+					force = new Vector2(0, strength);
+					instance.rigidbody2D.AddForce(force);
 				} else if (Input.GetKey(KeyCode.DownArrow)) {
-					rv = new Vector2(0, -fp);
-					instance.rigidbody2D.AddForce(rv);
+					force = new Vector2(0, -strength);
+					instance.rigidbody2D.AddForce(force);
 				}
 
 				if (Input.GetKey(KeyCode.LeftArrow)) {
-					rv = new Vector2(-fp, 0);
-					instance.rigidbody2D.AddForce(rv);
+					force = new Vector2(-strength, 0);
+					instance.rigidbody2D.AddForce(force);
 				} else if (Input.GetKey(KeyCode.RightArrow)) {
-					rv = new Vector2(fp, 0);
-					instance.rigidbody2D.AddForce(rv);
+					force = new Vector2(strength, 0);
+					instance.rigidbody2D.AddForce(force);
 				}
 			}
 		}
@@ -473,17 +473,17 @@ public class TileMap : MonoBehaviour {
 						// Create seal, watch spread
 						GameObject land_object = land.gameObject;
 						seal_locations.Add(new int[] {fox_x, fox_y});
-						GameObject magic_power = ((GameObject)Instantiate(fx_seal, 
+						GameObject seal_fx = ((GameObject)Instantiate(fx_seal, 
 						                                                  land_object.transform.position+new Vector3(0, 0, -0.5f), land_object.transform.rotation));
-						seal_fx_locations.Add(magic_power);
+						seal_effects.Add(seal_fx);
 						if (seal_locations != null) {
 							print(seal_locations[-1]);
 						}
 						if (seal_locations.Count == 5) {
 							// Time to REMOVE one.
 							seal_locations = seal_locations.GetRange(1);
-							Destroy((Object)seal_fx_locations[0]);
-							seal_fx_locations = seal_fx_locations.GetRange(1);
+							Destroy((Object)seal_effects[0]);
+							seal_effects = seal_effects.GetRange(1);
 						}
 						land.structure = "seal";
 						// Cute lil' bit of difficulty to encourage enforcement
@@ -556,8 +556,8 @@ public class TileMap : MonoBehaviour {
 							if (structure == "") {
 								continue;
 							} else if (structure == "town") {
-								List hex = GetAdjacentCoords(new int[]{x, y});
-								foreach (System.Object c in hex) {
+								List neighbours = GetAdjacentCoords(new int[]{x, y});
+								foreach (System.Object c in neighbours) {
 									int[] adj_coords = (int[])c;
 									TileData adj_land = lands[adj_coords[0], adj_coords[1]];
 									// Towns heal adjacent (within range) lands
@@ -663,18 +663,18 @@ public class TileMap : MonoBehaviour {
 	public List GetAdjacentCoords(int[] coords) {
 		int x = coords[0];
 		int y = coords[1];
-		List return_hash = new List();
+		List adjacent = new List();
 		
-		foreach (int[] hex_coords in new int[][] {new int[] {x-1, y}, new int[] {x+1, y},
+		foreach (int[] candidate in new int[][] {new int[] {x-1, y}, new int[] {x+1, y},
 			new int[] {x, y-1},new int[] {x, y+1}}) {
-			x = hex_coords[0];
-			y = hex_coords[1];
+			x = candidate[0];
+			y = candidate[1];
 			if (x > -1 && y > -1 && x < WORLD_SIZE && y < WORLD_SIZE) {
-				return_hash.Add(new int[] {x, y});
+				adjacent.Add(new int[] {x, y});
 			}
 		}
 
-		return return_hash;
+		return adjacent;
 	}
 	
 	public void NotifyOfCreatureDeath(int[] coords, string species) {
@@ -727,11 +727,11 @@ public class TileMap : MonoBehaviour {
 		TileData land_under_fox = lands[fox_x, fox_y];
 		bool worked = land_under_fox.ChangeHarmony(-1);
 		
-		List hex = GetAdjacentCoords(new int[]{fox_x, fox_y});
+		List neighbours = GetAdjacentCoords(new int[]{fox_x, fox_y});
 		if (worked) {
 			GameObject from = land_under_fox.gameObject;
 			Instantiate(fx_good, from.transform.position+new Vector3(0, 0, -0.5f), from.transform.rotation);
-			foreach (System.Object c in hex) {
+			foreach (System.Object c in neighbours) {
 				int[] adj_coords = (int[])c;
 				TileData neighbor = lands[adj_coords[0], adj_coords[1]];
 				// Sunlight's energy spreads outward like a wave! Getting it right is an elegant dance
@@ -778,10 +778,10 @@ public class TileMap : MonoBehaviour {
 			// UNCLAIM THE REGION THIS GUY IS IN NOW
 			
 			Character char_component = c.GetComponent<Character>();
-			int[] fox_coords = char_component.coords;
-			int fox_x = fox_coords[0];
-			int fox_y = fox_coords[1];
-			lands[fox_x, fox_y].Claim(false);
+			int[] old_coords = char_component.coords;
+			int old_x = old_coords[0];
+			int old_y = old_coords[1];
+			lands[old_x, old_y].Claim(false);
 			
 			// MOVE
 			char_component.SetCoords(coords);
@@ -882,9 +882,9 @@ public class TileMap : MonoBehaviour {
 				GameObject from = land.gameObject;
 				Instantiate(fx_evil, from.transform.position+new Vector3(0, 0, -0.5f), from.transform.rotation);
 				if (Random.Range(0, 99) < 90) {
-					List hex = GetAdjacentCoords(foe_component.coords);
+					List neighbours = GetAdjacentCoords(foe_component.coords);
 					for (int i = 0; i < 8; i++) {
-						int[] new_coords = ((int[])hex[Random.Range(0, hex.Count-1)]);
+						int[] new_coords = ((int[])neighbours[Random.Range(0, neighbours.Count-1)]);
 						
 						// FIND A COORDS SOMEWHERE ANYWHERE I CAN TELEPORT TO
 						int dx = new_coords[0];
@@ -927,8 +927,8 @@ public class TileMap : MonoBehaviour {
 
 	public void OnGUI() {
 		GUI.skin = tsc.skin;
-		int dr = Fox_stats.dreams;
-		GUI.Box(new Rect(0, 270, 250, 70), "Dreams: " + dr);
+		int dreams = Fox_stats.dreams;
+		GUI.Box(new Rect(0, 270, 250, 70), "Dreams: " + dreams);
 		if (GUI.Button(new Rect(800, 500, 100, 50), "Reset")) {
 			Application.LoadLevel("World");
 		}
@@ -942,27 +942,27 @@ public class TileMap : MonoBehaviour {
 				}
 			}
 		}
-		if (dr >= SPELL_COSTS[0]) {
+		if (dreams >= SPELL_COSTS[0]) {
 			if (GUI.Button(new Rect(5, 350, 200, 50), new GUIContent("Q: Fireball (" + SPELL_COSTS[0] + ")", ICON_SPELL1))) {
 				messages.Add("spell1");
 			}
 		}
-		if (dr >= SPELL_COSTS[1]) {
+		if (dreams >= SPELL_COSTS[1]) {
 			if (GUI.Button(new Rect(5, 400, 200, 50), new GUIContent("W: Banish All (" + SPELL_COSTS[1] + ")", ICON_SPELL2))) {
 				messages.Add("spell2");
 			}
 		}
-		if (dr >= SPELL_COSTS[2]) {
+		if (dreams >= SPELL_COSTS[2]) {
 			if (GUI.Button(new Rect(5, 450, 200, 50), new GUIContent("E: Iron-Walled World (" + SPELL_COSTS[2] + ")", ICON_SPELL3))) {
 				messages.Add("spell3");
 			}
 		}
-		if (dr >= SPELL_COSTS[3]) {
+		if (dreams >= SPELL_COSTS[3]) {
 			if (GUI.Button(new Rect(5, 500, 200, 50), new GUIContent("R: Iron Body (" + SPELL_COSTS[3] + ")", ICON_SPELL4))) {
 				messages.Add("spell4");
 			}
 		}
-		if (dr >= SPELL_COSTS[4]) {
+		if (dreams >= SPELL_COSTS[4]) {
 			if (GUI.Button(new Rect(5, 550, 200, 50), new GUIContent("T: Create Plains (" + SPELL_COSTS[4] + ")", ICON_SPELL5))) {
 				messages.Add("spell5");
 			}

@@ -55,7 +55,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 	protected string CREDITS_TEXT;
 	public Texture2D cursor_texture;
 	protected List seal_locations;
-	protected List seal_fx_locations;
+	protected List seal_effects;
 	protected bool mouse_slippery;
 	public TileMapUsingMouse() {
 	}
@@ -77,7 +77,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 		this.Fox_coords = Fox.GetComponent<Character>().coords;
 		this.Fox_stats = Fox.GetComponent<Character>();
 		this.seal_locations = new List();
-		this.seal_fx_locations = new List();
+		this.seal_effects = new List();
 		this.lands = new TileData[WORLD_SIZE, WORLD_SIZE];
 		this.structures = new StructureData[WORLD_SIZE, WORLD_SIZE];
 		string[,] terrain_map = new string[WORLD_SIZE, WORLD_SIZE];
@@ -389,12 +389,12 @@ public class TileMapUsingMouse : MonoBehaviour {
 						GameObject tile_object = tile.gameObject;
 						seal_locations.Add(new int[] {hero_x,hero_y});
 						GameObject seal_fx = (GameObject)Instantiate(fx_seal, tile_object.transform.position + new Vector3(0f, 0f, -0.5f), tile_object.transform.rotation);
-						seal_fx_locations.Add(seal_fx);
+						seal_effects.Add(seal_fx);
 						UnityEngine.Debug.Log(seal_locations[-1]);
 						if (seal_locations.Count == 5) {
 							this.seal_locations = seal_locations.GetRange(1);
-							UnityEngine.Object.Destroy((UnityEngine.Object)seal_fx_locations[0]);
-							this.seal_fx_locations = seal_fx_locations.GetRange(1);
+							UnityEngine.Object.Destroy((UnityEngine.Object)seal_effects[0]);
+							this.seal_effects = seal_effects.GetRange(1);
 						}
 						tile.structure = "seal";
 						ENEMY_SPAWN_CHANCE = checked(ENEMY_SPAWN_CHANCE + 3);
