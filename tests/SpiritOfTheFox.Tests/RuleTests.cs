@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on, related cases grouped, and the mended joins of the mouse game.
+// The rules that play rests on, related cases grouped, and how the mouse game reaches its controller.
 public class RuleTests {
 	static void Seal(int x, int y) {
 		Game.Land(x, y).structure = null;

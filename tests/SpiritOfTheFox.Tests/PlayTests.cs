@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// One short test a job of ../shared/jobs.md (F1-F16), each through the example's scene.
-public class JobTests {
+// One short test for each thing a player can do, each through the example's scene.
+public class PlayTests {
 	[Fact]
 	public void TitleShowsFiveButtonsLoadsLevelsAndPopsUpQuotes() {
 		Game.Start("Title");
