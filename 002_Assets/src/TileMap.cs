@@ -320,8 +320,8 @@ public class TileMap : MonoBehaviour {
 			}
 
 			if (which_pause_state == "game over" && Random.Range(0, 99) < 10) {
-				int try_x = Random.Range(0, WORLD_SIZE-1);
-				int try_y = Random.Range(0, WORLD_SIZE-1);
+				int try_x = Random.Range(0, WORLD_SIZE);
+				int try_y = Random.Range(0, WORLD_SIZE);
 
 				lands[try_x,try_y].ChangeHarmony(1);
 			}
@@ -523,7 +523,7 @@ public class TileMap : MonoBehaviour {
 					gameObject.audio.Stop();
 				}
 			} else if (e == ("unpause")) {
-				if (which_pause_state != "game over") {
+				if (which_pause_state != "game over" && which_pause_state != "win") {
 					state_paused = false;
 					which_pause_state = "regular pause";
 					gameObject.audio.Play();
@@ -805,8 +805,8 @@ public class TileMap : MonoBehaviour {
 			bool worked = false;
 			int x = 0, y = 0;
 			while (tries > 0 && worked == false) {
-				x = Random.Range(0, WORLD_SIZE-1);
-				y = Random.Range(0, WORLD_SIZE-1);
+				x = Random.Range(0, WORLD_SIZE);
+				y = Random.Range(0, WORLD_SIZE);
 				if (lands[x,y].harmony == DESTROYED-1 && lands[x,y].claimed == false) {
 					worked = true;
 				} else {
@@ -864,7 +864,7 @@ public class TileMap : MonoBehaviour {
 				else if (hero_y < y)
 					pick = 3;
 			} else {
-				pick = Random.Range(0, 3);
+				pick = Random.Range(0, 4);
 			}
 			foe_component.SetFacing(pick);
 			if (pick == facing || Random.Range(0, 99) < 35) {
@@ -884,7 +884,7 @@ public class TileMap : MonoBehaviour {
 				if (Random.Range(0, 99) < 90) {
 					List neighbours = GetAdjacentCoords(foe_component.coords);
 					for (int i = 0; i < 8; i++) {
-						int[] new_coords = ((int[])neighbours[Random.Range(0, neighbours.Count-1)]);
+						int[] new_coords = ((int[])neighbours[Random.Range(0, neighbours.Count)]);
 						
 						// FIND A COORDS SOMEWHERE ANYWHERE I CAN TELEPORT TO
 						int dx = new_coords[0];

@@ -116,7 +116,7 @@ namespace UnityEngine {
 		}
 
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect coords) {
-			Host.drawn.Add(image.name + " " + position.width + "px");
+			Host.drawn.Add(image.name + " " + position.width + "px from " + coords.width);
 		}
 	}
 

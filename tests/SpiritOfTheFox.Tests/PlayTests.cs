@@ -16,6 +16,8 @@ public class PlayTests {
 		Assert.True(quote.GetComponent<GUIText>().material.color.a < 1);
 		Game.Seconds(1.5f);
 		Assert.DoesNotContain(quote, Host.scene);
+		for (int frames = 0; !Game.Popups.Contains("Their footsteps turn sunshine into murk.") && frames < 20000; frames++) Game.Play("");
+		Assert.Contains("Their footsteps turn sunshine into murk.", Game.Popups);
 
 		Game.Play("click=Latest Gameplay Prototype");
 		Assert.True(Game.Has<TitleScreen>());
@@ -232,6 +234,9 @@ public class PlayTests {
 		Assert.Contains("[Score: 0]", Host.drawn);
 		Assert.Contains(Host.drawn, d => d.StartsWith("[Credits:"));
 		Assert.Equal("play music_win", Game.Sounds());
+		Game.Play("Pause");
+		Assert.True(Game.Map.state_paused);
+		Assert.Equal("win", Game.Map.which_pause_state);
 	}
 
 	[Fact]
@@ -246,8 +251,8 @@ public class PlayTests {
 		Assert.Contains("[Charge: False]", Host.drawn);
 		Assert.Equal(new[] { "<Q: Fireball (5)>", "<E: Iron-Walled World (10)>", "<T: Create Plains (5)>" },
 			Host.drawn.Where(d => d.StartsWith("<") && d[2] == ':'));
-		Assert.Contains("meter_empty 120px", Host.drawn);
-		Assert.Contains("meter_full 90px", Host.drawn);
+		Assert.Contains("meter_empty 120px from 0.5", Host.drawn);
+		Assert.Contains("meter_full 90px from 0.375", Host.drawn);
 		Game.Play("click=E: Iron");
 		Game.Play("");
 		Assert.Equal(0, Game.Fox.dreams);
@@ -287,6 +292,14 @@ public class PlayTests {
 			Game.Play("E");
 		}
 		Assert.Equal("", Game.MouseMap.which_pause_state);
+		foreach (int[] corner in new[] { new[] { 9, 5 }, new[] { 5, 9 }, new[] { 7, 7 } }) {
+			Game.Land(corner[0], corner[1]).terrain = "grass";
+			Game.MouseMap.PlaceHeroAt(Game.Fox, corner);
+			Game.Fox.dreams = 10;
+			Game.Play("E");
+		}
+		Game.Play("Pause");
+		Assert.Equal("win", Game.MouseMap.which_pause_state);
 	}
 
 	[Fact]

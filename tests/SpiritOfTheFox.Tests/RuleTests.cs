@@ -77,7 +77,7 @@ public class RuleTests {
 
 		Foe foe = Game.FoeAt(2, 2);
 		Assert.True(foe.ChangeHealth(1, false));
-		Assert.False(foe.ChangeHealth(1, false));
+		Assert.True(foe.ChangeHealth(1, false));
 		Assert.True(foe.ChangeHealth(-1, false));
 		Assert.Contains("1", Game.Popups);
 		fox.dreams = 0;
@@ -189,6 +189,49 @@ public class RuleTests {
 		while (Game.Land(12, 8).harmony < 3) Game.Map.FoeAct(trapped.gameObject);
 		Game.Play("");
 		Assert.False(trapped);
+	}
+
+	[Theory]
+	[InlineData("World")]
+	[InlineData("Main Game Using Mouse")]
+	public void FoesSpawnOnTheLastRowFaceAnyWayLeaveByAnyNeighbourAndTheLastRowDecays(string scene) {
+		Game.Start(scene);
+		Game.Heal();
+		dynamic map = Game.MouseMap ? (object)Game.MouseMap : Game.Map;
+		for (int i = 0; i < 12; i++) {
+			Game.Land(i, 12).ChangeHarmony(2);
+			Game.Land(12, i).ChangeHarmony(2);
+		}
+		map.SpawnEnemy();
+		map.SpawnEnemy();
+		Assert.NotEmpty(Game.Foes);
+
+		Foe turner = Game.FoeAt(2, 2);
+		bool faced_south = false;
+		for (int act = 0; act < 200 && !faced_south; act++) {
+			Game.Land(2, 2).ChangeHarmony(-3);
+			map.FoeAct(turner.gameObject);
+			faced_south = turner.animator.GetInteger("direction") == 3;
+		}
+		Assert.True(faced_south);
+
+		Game.Land(4, 5).ChangeHarmony(3);
+		Game.Land(6, 5).ChangeHarmony(3);
+		Game.Land(5, 4).ChangeHarmony(3);
+		int[] at = { 5, 5 };
+		for (int round = 0; round < 20 && at[1] == 5; round++) {
+			Foe foe = Game.FoeAt(5, 5);
+			Game.Land(5, 5).ChangeHarmony(2 - Game.Land(5, 5).harmony);
+			while (Game.Land(5, 5).harmony < 3) map.FoeAct(foe.gameObject);
+			at = foe.coords;
+		}
+		Assert.Equal(new[] { 5, 6 }, at);
+
+		Game.Heal();
+		Game.Fox.ChangeHealth(-4, false);
+		Game.Seconds(10);
+		Assert.Contains(Host.scene, g => g.GetComponent<TileData>() && g.GetComponent<TileData>().harmony > 0
+			&& (g.transform.position.x == 12 || g.transform.position.y == 12));
 	}
 
 	[Fact]

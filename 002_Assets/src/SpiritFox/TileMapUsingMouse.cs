@@ -250,8 +250,8 @@ public class TileMapUsingMouse : MonoBehaviour {
 				messages.Add("unpause");
 			}
 			if (this.which_pause_state == "game over" && UnityEngine.Random.Range(0, 99) < 10) {
-				int x = UnityEngine.Random.Range(0, checked(WORLD_SIZE - 1));
-				int y = UnityEngine.Random.Range(0, checked(WORLD_SIZE - 1));
+				int x = UnityEngine.Random.Range(0, WORLD_SIZE);
+				int y = UnityEngine.Random.Range(0, WORLD_SIZE);
 				lands[x, y].ChangeHarmony(1);
 			}
 		} else {
@@ -432,7 +432,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 					this.gameObject.audio.Stop();
 				}
 			} else if (message == "unpause") {
-				if (which_pause_state != "game over") {
+				if (which_pause_state != "game over" && which_pause_state != "win") {
 					state_paused = false;
 					which_pause_state = "regular pause";
 					this.gameObject.audio.Play();
@@ -641,8 +641,8 @@ public class TileMapUsingMouse : MonoBehaviour {
 			int x = 0;
 			int y = 0;
 			while (tries_left > 0 && !found) {
-				x = UnityEngine.Random.Range(0, checked(WORLD_SIZE - 1));
-				y = UnityEngine.Random.Range(0, checked(WORLD_SIZE - 1));
+				x = UnityEngine.Random.Range(0, WORLD_SIZE);
+				y = UnityEngine.Random.Range(0, WORLD_SIZE);
 				if (lands[x, y].harmony == checked(DESTROYED - 1) && !lands[x, y].claimed) {
 					found = true;
 				} else {
@@ -688,7 +688,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 					direction = 3;
 				}
 			} else {
-				direction = UnityEngine.Random.Range(0, 3);
+				direction = UnityEngine.Random.Range(0, 4);
 			}
 			enemy.SetFacing(direction);
 			if (direction == old_direction || UnityEngine.Random.Range(0, 99) < 35) {
@@ -705,7 +705,7 @@ public class TileMapUsingMouse : MonoBehaviour {
 				if (UnityEngine.Random.Range(0, 99) < 90) {
 					List neighbours = GetAdjacentCoords(enemy.coords);
 					for (int attempt = 0; attempt < 8; attempt++) {
-						int[] spot = (int[])neighbours[UnityEngine.Random.Range(0, checked(neighbours.Count - 1))];
+						int[] spot = (int[])neighbours[UnityEngine.Random.Range(0, neighbours.Count)];
 						enemy_x = spot[0];
 						enemy_y = spot[1];
 						TileData next_tile = lands[enemy_x, enemy_y];

@@ -66,6 +66,6 @@ public class Foe : Character {
 			return true;
 		}
 		
-		return false;
+		return health>0;
 	}
 }

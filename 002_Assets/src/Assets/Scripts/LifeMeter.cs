@@ -36,7 +36,7 @@ public class LifeMeter : MonoBehaviour {
 			GUI.DrawTextureWithTexCoords(
 				new Rect(0, 0, 30*health_max, 25),
 				meter_empty,
-				new Rect(0, 0, 0.123f*health_max, 1));
+				new Rect(0, 0, 0.125f*health_max, 1));
 
 			GUI.DrawTextureWithTexCoords(
 				new Rect(3, 0, 30*health, 25),

@@ -11,7 +11,7 @@ public class TitleScreen:MonoBehaviour
 
     public void Update (){
         if (Random.Range(0, 99) == 0){
-            var quote = QUOTES[Random.Range(0, QUOTES.Length - 1)];
+            var quote = QUOTES[Random.Range(0, QUOTES.Length)];
             var pos = new Vector3(Mathf.Min(Random.value, 0.7f), Random.value / 4);
             var popper = Instantiate(popup, pos, Quaternion.identity) as Transform;
             popper.guiText.text = quote;
